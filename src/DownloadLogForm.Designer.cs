@@ -1,0 +1,111 @@
+namespace LordeFen
+{
+    partial class DownloadLogForm
+    {
+        /// <summary>
+        /// Variabile di progettazione necessaria.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        private System.Windows.Forms.Button buttonStart;
+        private System.Windows.Forms.SaveFileDialog saveFileDialog;
+        private System.Windows.Forms.Label labelTitle;
+        private System.Windows.Forms.ProgressBar progressBar;
+        private System.Windows.Forms.Label textBoxWarning;
+        private System.Windows.Forms.Label textBoxUserMessage;
+
+        /// <summary>
+        /// Pulire le risorse in uso.
+        /// </summary>
+        /// <param name="disposing">ha valore true se le risorse gestite devono essere eliminate, false in caso contrario.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Codice generato da Progettazione Windows Form
+
+        /// <summary>
+        /// Metodo necessario per il supporto della finestra di progettazione. Non modificare
+        /// il contenuto del metodo con l'editor di codice.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DownloadLogForm));
+            this.buttonStart = new System.Windows.Forms.Button();
+            this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
+            this.labelTitle = new System.Windows.Forms.Label();
+            this.progressBar = new System.Windows.Forms.ProgressBar();
+            this.textBoxWarning = new System.Windows.Forms.Label();
+            this.textBoxUserMessage = new System.Windows.Forms.Label();
+            this.SuspendLayout();
+            // 
+            // buttonStart
+            // 
+            resources.ApplyResources(this.buttonStart, "buttonStart");
+            this.buttonStart.BackColor = System.Drawing.Color.LightSkyBlue;
+            this.buttonStart.Name = "buttonStart";
+            this.buttonStart.UseVisualStyleBackColor = false;
+            this.buttonStart.EnabledChanged += new System.EventHandler(this.buttonStart_EnabledChanged);
+            this.buttonStart.Click += new System.EventHandler(this.buttonStart_Click);
+            // 
+            // saveFileDialog
+            // 
+            this.saveFileDialog.DefaultExt = "*.usrlog";
+            resources.ApplyResources(this.saveFileDialog, "saveFileDialog");
+            // 
+            // labelTitle
+            // 
+            this.labelTitle.BackColor = System.Drawing.Color.LightGray;
+            this.labelTitle.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            resources.ApplyResources(this.labelTitle, "labelTitle");
+            this.labelTitle.Name = "labelTitle";
+            // 
+            // progressBar
+            // 
+            resources.ApplyResources(this.progressBar, "progressBar");
+            this.progressBar.Name = "progressBar";
+            // 
+            // textBoxWarning
+            // 
+            resources.ApplyResources(this.textBoxWarning, "textBoxWarning");
+            this.textBoxWarning.BackColor = System.Drawing.Color.Yellow;
+            this.textBoxWarning.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.textBoxWarning.Name = "textBoxWarning";
+            // 
+            // textBoxUserMessage
+            // 
+            resources.ApplyResources(this.textBoxUserMessage, "textBoxUserMessage");
+            this.textBoxUserMessage.BackColor = System.Drawing.SystemColors.Info;
+            this.textBoxUserMessage.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.textBoxUserMessage.Name = "textBoxUserMessage";
+            // 
+            // DownloadLogForm
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ControlBox = false;
+            this.Controls.Add(this.textBoxWarning);
+            this.Controls.Add(this.textBoxUserMessage);
+            this.Controls.Add(this.progressBar);
+            this.Controls.Add(this.labelTitle);
+            this.Controls.Add(this.buttonStart);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "DownloadLogForm";
+            this.ShowIcon = false;
+            this.ShowInTaskbar = false;
+            this.Shown += new System.EventHandler(this.DownloadLogForm_Shown);
+            this.VisibleChanged += new System.EventHandler(this.DownloadLogForm_VisibleChanged);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+
+    }
+}
