@@ -1,0 +1,1 @@
+T012 test protocol
