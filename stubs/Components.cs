@@ -53,7 +53,7 @@ namespace CommonComponents
             if (node.ParentName == "" && !RootVisible) rootNodes.Add(tn);
             else if (parent == null || rootNodes.Contains(parent)) Nodes.Add(tn);
             else parent.Nodes.Add(tn);
-            Paint(tn);
+            Recolor(tn);
             tn.Parent?.Expand();
         }
 
@@ -76,14 +76,14 @@ namespace CommonComponents
 
         bool IsEnabled(TreeNode n) { return enableLevel != 0 && ((TreeMenuNode)n.Tag).Level >= enableLevel; }
 
-        void Paint(TreeNode n) { n.ForeColor = IsEnabled(n) ? ForeColor : DisabledColor; }
+        void Recolor(TreeNode n) { n.ForeColor = IsEnabled(n) ? ForeColor : DisabledColor; }
 
         public byte GetEnableLevel() { return enableLevel; }
 
         public void EnableNodes(byte level)
         {
             enableLevel = level;
-            foreach (var n in All(Nodes)) Paint(n);
+            foreach (var n in All(Nodes)) Recolor(n);
         }
 
         protected override void OnBeforeSelect(TreeViewCancelEventArgs e)

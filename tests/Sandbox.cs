@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using PWGGlobals;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LordeFen.Tests
+{
+    /// <summary>
+    /// A fresh copy of the sample unit and service, and a program folder, for one test. The
+    /// program's boxes are answered by the test (Yes unless it says otherwise), never by a user.
+    /// </summary>
+    public class Sandbox : IDisposable
+    {
+        public readonly string Root, Unit, Service, App;
+        public Func<string, DialogResult> Answer = text => DialogResult.Yes;
+        public readonly System.Collections.Generic.List<string> Boxes = new System.Collections.Generic.List<string>();
+
+        public Sandbox()
+        {
+            string samples = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(samples, "stubs", "sample"))) samples = Path.GetDirectoryName(samples);
+            samples = Path.Combine(samples, "stubs", "sample");
+            Root = Path.Combine(Path.GetTempPath(), "lordefen-" + Guid.NewGuid().ToString("N"));
+            Unit = Copy(Path.Combine(samples, "unit"), Path.Combine(Root, "unit"));
+            Service = Copy(Path.Combine(samples, "service"), Path.Combine(Root, "service"));
+            Copy(Path.Combine(samples, "template"), Path.Combine(Root, "template"));
+            Copy(Path.Combine(samples, "packs"), Path.Combine(Root, "packs"));
+            App = Path.Combine(Root, "app");
+            Environment.SetEnvironmentVariable("PWG_DEVICE", Unit);
+            Environment.SetEnvironmentVariable("PWG_SERVICE", Service);
+            Directory.CreateDirectory(Path.Combine(App, "ProgramData", "Protocol"));
+            TRANSLATE.Translate.Answer = text => { Boxes.Add(text); return Answer(text); };
+        }
+
+        static string Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string d in Directory.GetDirectories(from, "*", SearchOption.AllDirectories)) Directory.CreateDirectory(to + d.Substring(from.Length));
+            foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) File.Copy(f, to + f.Substring(from.Length));
+            return to;
+        }
+
+        public string UnitFile(string path) { return Path.Combine(Unit, "fs", path); }
+        public string UnitValue(string key) { return PWGCOMMAND.PWGIIIDevice.Value(key); }
+        public string ServiceLog { get { string f = Path.Combine(Service, "log.txt"); return File.Exists(f) ? File.ReadAllText(f) : ""; } }
+
+        /// <summary>The main window as the program makes it, on this sandbox's folders, shown.</summary>
+        public MainForm Main()
+        {
+            var form = new MainForm();
+            StaticGlobals.UpdateDir = Path.Combine(App, "Update");
+            StaticGlobals.WorkingDir = Path.Combine(App, "ProgramData");
+            StaticGlobals.ProtocolsDir = Path.Combine(StaticGlobals.WorkingDir, "Protocol");
+            StaticGlobals.TestDir = Path.Combine(StaticGlobals.WorkingDir, "Test");
+            StaticGlobals.DBDiffDir = Path.Combine(StaticGlobals.WorkingDir, "DataBase");
+            Call(form, "MainForm_Shown", form, EventArgs.Empty);
+            return form;
+        }
+
+        /// <summary>Lets the window's queued work (the update search's completion) run.</summary>
+        public static void Pump(Func<bool> until, int seconds = 30)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!until() && DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            Application.DoEvents();
+        }
+
+        /// <summary>Calls a private member of the program's own classes.</summary>
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        public static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        public void Dispose()
+        {
+            TRANSLATE.Translate.Answer = null;
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+}
