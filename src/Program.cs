@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using System.Threading;
 
@@ -11,6 +12,7 @@ namespace LordeFen
 		/// process.
 		/// </summary>
 		static Mutex m;
+		static FileStream lockFile;
 
         /// <summary>
         /// The main entry point for the application.
@@ -23,6 +25,13 @@ namespace LordeFen
 			// createnew is false when another process already holds a mutex with this product
 			// name; this instance then only warns and exits.
 			m = new Mutex(true, Application.ProductName, out createnew);
+			// Mono keeps named mutexes inside one process, so a locked file makes the same claim
+			// across processes.
+			try {
+				lockFile = new FileStream(Path.Combine(Path.GetTempPath(), Application.ProductName + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+				lockFile.Lock(0, 1);
+			}
+			catch (IOException) { createnew = false; }
 			if (createnew)
 			{
 				Application.EnableVisualStyles();

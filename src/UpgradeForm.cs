@@ -91,6 +91,8 @@ namespace LordeFen
 				StaticGlobals.progressForm.SetMessage(StaticGlobals.LOC.GetString("IDS_EXTRACTING_DATA"));
 
 				string _DIR = StaticGlobals.UpdateDir + @"\tmp";
+				// What a refused archive left behind would count as more .TPL files.
+				StaticGlobals.Common.DeleteDirectory(_DIR, true);
 				Directory.CreateDirectory(_DIR);
 
 				bool extracted = true;

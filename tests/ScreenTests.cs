@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PWGBACKUPDEFS;
+using PWGCOMMAND;
+using PWGGlobals;
+using Xunit;
+
+namespace LordeFen.Tests
+{
+    /// <summary>The device screens on their own, as the menu opens them, without a main window.</summary>
+    public class ScreenTests
+    {
+        public ScreenTests()
+        {
+            StaticGlobals.SetGlobalMain(null); // the status is then seen in lastStatusMessage
+            StaticGlobals.PWGIII.SetTranslate(StaticGlobals.LOC);
+            StaticGlobals.PWGService.SetTranslate(StaticGlobals.LOC);
+        }
+
+        static string T(string key, params object[] args) { return StaticGlobals.LOC.GetString(key, args); }
+        static string Text(Form form, string box) { return Sandbox.Field<TextBox>(form, box).Text; }
+        static bool StartEnabled(Form form) { return Sandbox.Field<Button>(form, "buttonStart").Enabled; }
+
+        static SummaryForm Status()
+        {
+            var form = new SummaryForm();
+            Sandbox.Call(form, "SummaryForm_Shown", form, EventArgs.Empty);
+            return form;
+        }
+
+        static EraseForm Erase(Sandbox box, string status)
+        {
+            PWGIIIDevice.SetValue("Status", status);
+            box.Boxes.Clear();
+            var form = new EraseForm();
+            Sandbox.Call(form, "EraseForm_Shown", form, EventArgs.Empty);
+            return form;
+        }
+
+        static void Start(Form form, string handler = "buttonStart_Click") { Sandbox.Call(form, handler, null, EventArgs.Empty); }
+
+        [Fact]
+        public void StatusShowsTheUnitBothSectionsAndTheLastFiles()
+        {
+            using (var box = new Sandbox())
+            {
+                var form = Status();
+                Assert.Equal("0000300001234567", Text(form, "textSN"));
+                Assert.Equal("Master", Text(form, "textType"));
+                Assert.Equal("1.2A", Text(form, "textFW"));
+                Assert.Equal("EDC17C46", Text(form, "textEcuType"));
+                Assert.Equal("DQ250", Text(form, "textEcuTypeTcm"));
+                Assert.Equal("ECM_stage1.bin", Text(form, "textLastFile"));
+                Assert.Equal("TCM_stage1.bin", Text(form, "textLastFileTcm"));
+                Assert.Equal("IDS_READY", StaticGlobals.lastStatusMessage);
+                Assert.Empty(box.Boxes);
+            }
+        }
+
+        [Fact]
+        public void StatusTakesTheLastFileFromTheStatusAndShowsReadErrors()
+        {
+            using (var box = new Sandbox())
+            {
+                // Without Last.dat, status 161 names the first present of sections 64, 80, 6, 48.
+                File.Delete(box.UnitFile("Data/Last.dat"));
+                PWGIIIDevice.SetValue("Status", "161");
+                var data = new byte[240];
+                Func<byte, string, KeyValuePair<s_INDEX_ENTRY, byte[]>> section = (type, name) =>
+                    new KeyValuePair<s_INDEX_ENTRY, byte[]>(new s_INDEX_ENTRY { Type = type, Description = name }, data);
+                File.WriteAllBytes(Path.Combine(box.Unit, "unique.bin"), PWGSTRUCTURE.BuildBackup(true,
+                    section(0, "ecm"), section(16, "tcm"), section(6, "mod.bin"), section(80, "db.bin")));
+                var form = Status();
+                Assert.Equal("db.bin", Text(form, "textLastFile"));
+                Assert.Equal("IDS_READY", StaticGlobals.lastStatusMessage);
+
+                // A section that does not decompress stops the read with its text.
+                var unique = File.ReadAllBytes(Path.Combine(box.Unit, "unique.bin"));
+                for (int i = 512; i < unique.Length; i++) unique[i] = 0xFF;
+                File.WriteAllBytes(Path.Combine(box.Unit, "unique.bin"), unique);
+                form = Status();
+                Assert.Equal(T("U_FILE_ERROR_DECOMPRESS"), StaticGlobals.lastStatusMessage);
+                Assert.Equal("", Text(form, "textSN"));
+
+                // No backup at all: the "device empty" box.
+                File.Delete(Path.Combine(box.Unit, "unique.bin"));
+                Status();
+                Assert.Equal(new[] { T("IDS_DEVICE_EMPTY") }, box.Boxes);
+                Assert.Equal(T("U_FILE_NOTFOUND"), StaticGlobals.lastStatusMessage);
+            }
+        }
+
+        [Fact]
+        public void EraseErasesAUsedUnit()
+        {
+            using (var box = new Sandbox())
+            {
+                var form = Erase(box, "160");
+                Assert.Empty(box.Boxes);
+                Start(form);
+                Assert.Equal(new[] { T("IDS_CONFIRM_ERASE"), T("IDS_ERASE_OK") }, box.Boxes);
+                Assert.Equal("51", box.UnitValue("Status"));
+                Assert.False(File.Exists(Path.Combine(box.Unit, "unique.bin")));
+                Assert.True(StartEnabled(form));
+            }
+        }
+
+        [Fact]
+        public void EraseRefusesWhatItMustNotErase()
+        {
+            using (var box = new Sandbox())
+            {
+                var unique = Path.Combine(box.Unit, "unique.bin");
+                foreach (var s in new[] { "0:IDS_NEW", "51:IDS_ALREADY_ERASED", "245:IDS_NOTHING_TO_ERASE" })
+                {
+                    var form = Erase(box, s.Split(':')[0]);
+                    Assert.Equal(new[] { T(s.Split(':')[1]) }, box.Boxes);
+                    Assert.False(StartEnabled(form));
+                }
+
+                // No internet: a warning, and no question.
+                var erase = Erase(box, "160");
+                Environment.SetEnvironmentVariable("PWG_SERVICE", Path.Combine(box.Root, "none"));
+                Start(erase);
+                Assert.Equal(new[] { T("IDS_NEED_INTERNET") }, box.Boxes);
+                Environment.SetEnvironmentVariable("PWG_SERVICE", box.Service);
+
+                foreach (var s in new[] { "85", "161", "162", "163", "164", "165" })
+                {
+                    Start(Erase(box, s));
+                    Assert.Equal(new[] { T("IDS_CONFIRM_ERASE"), T("IDS_NOT_ERASABLE") }, box.Boxes);
+                    Assert.Equal(s, box.UnitValue("Status"));
+                    Assert.True(File.Exists(unique));
+                }
+
+                Start(Erase(box, "240"));
+                Assert.Equal("51", box.UnitValue("Status"));
+                Assert.False(File.Exists(unique));
+            }
+        }
+
+        static byte[] Vinpin(byte marker)
+        {
+            var plain = new byte[128];
+            new byte[] { (byte)'Z', (byte)'Z', 0xCC, marker }.CopyTo(plain, 70);
+            return PWGSTRUCTURE.GenericCompress(plain).Select(b => (byte)(b ^ 0x4B)).ToArray();
+        }
+
+        static ExtraFileForm ExtraFile(byte[] data)
+        {
+            var form = new ExtraFileForm();
+            typeof(ExtraFileForm).GetField("Data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, data);
+            Start(form, "buttonAvvia_Click");
+            return form;
+        }
+
+        [Fact]
+        public void ExtraFileUploadsAVinpinFile()
+        {
+            using (var box = new Sandbox())
+            {
+                var data = Vinpin(0xEE);
+                ExtraFile(data);
+                Assert.Equal(data, File.ReadAllBytes(box.UnitFile("TMP/VINPIN.dat")));
+                Assert.Equal(new[] { T("IDS_WRITE_OK") }, box.Boxes);
+            }
+        }
+
+        [Fact]
+        public void ExtraFileRejectsAWrongMarkerOrABadStream()
+        {
+            using (var box = new Sandbox())
+            {
+                ExtraFile(Vinpin(0xEF));
+                ExtraFile(Enumerable.Repeat((byte)0xB4, 128).ToArray()); // 0xFF once un-XORed: no deflate block
+                Assert.Equal(Enumerable.Repeat(T("IDS_LOADVINPIN_ERROR"), 2), box.Boxes);
+                Assert.False(File.Exists(box.UnitFile("TMP/VINPIN.dat")));
+            }
+        }
+
+        // The Download, Download Log and Upload screens save or read through their designer's file
+        // dialog, which a test cannot answer: only the paths that stop before it are tested.
+        [Fact]
+        public void DownloadsWithNothingToReadShowTheErrorAndOpenNoDialog()
+        {
+            using (var box = new Sandbox())
+            {
+                File.Delete(Path.Combine(box.Unit, "unique.bin"));
+                File.Delete(Path.Combine(box.Unit, "log.txt"));
+                var download = new DownloadForm();
+                Start(download);
+                var log = new DownloadLogForm();
+                Start(log);
+                Assert.Equal(new[] { T("U_FILE_NOTFOUND"), T("USB_ERROR_LOG") }, box.Boxes);
+                Assert.True(StartEnabled(download) && StartEnabled(log));
+                Assert.Equal("IDS_READY", StaticGlobals.lastStatusMessage);
+            }
+        }
+    }
+}
