@@ -33,6 +33,8 @@ namespace LordeFen.Tests
             Environment.SetEnvironmentVariable("PWG_DEVICE", Unit);
             Environment.SetEnvironmentVariable("PWG_SERVICE", Service);
             Directory.CreateDirectory(Path.Combine(App, "ProgramData", "Protocol"));
+            // A test whose program exits (Application.Exit) closes the shared progress window.
+            if (StaticGlobals.progressForm.IsDisposed) StaticGlobals.progressForm = new CommonResources.ProgressForm();
             TRANSLATE.Translate.Answer = text => { Boxes.Add(text); return Answer(text); };
         }
 
@@ -52,6 +54,7 @@ namespace LordeFen.Tests
         public MainForm Main()
         {
             var form = new MainForm();
+            main = form;
             StaticGlobals.UpdateDir = Path.Combine(App, "Update");
             StaticGlobals.WorkingDir = Path.Combine(App, "ProgramData");
             StaticGlobals.ProtocolsDir = Path.Combine(StaticGlobals.WorkingDir, "Protocol");
@@ -80,8 +83,12 @@ namespace LordeFen.Tests
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
 
+        MainForm main;
+
         public void Dispose()
         {
+            // Its timers would otherwise go on detecting during later tests.
+            if (main != null && !main.IsDisposed) main.Dispose();
             TRANSLATE.Translate.Answer = null;
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
