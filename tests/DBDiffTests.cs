@@ -9,7 +9,6 @@ using Xunit;
 
 namespace LordeFen.Tests
 {
-    // ButtonImport_Click makes its own OpenFileDialog inside the handler: no test can answer it, so Import is not tested.
     public class DBDiffTests
     {
         /// <summary>The screen opened on the identified unit, the sample packs on disk and the car list in place.</summary>
@@ -37,6 +36,29 @@ namespace LordeFen.Tests
             var row = Row(form, grid, name);
             row.Selected = true;
             Sandbox.Call(form, grid + "_CellClick", form, new DataGridViewCellEventArgs(0, row.Index));
+        }
+
+        [Fact]
+        public void ImportStoresThePackUnderItsNameAndReportsIt()
+        {
+            using (var box = new Sandbox())
+            {
+                var form = Open(box);
+                string picked = Path.Combine(box.Root, "new pack.pck");
+                using (var zip = new Ionic.Zip.ZipFile(picked)) { zip.AddEntry("DBN08800.DEV", new byte[] { 1, 2, 3 }); zip.Save(); }
+                Sandbox.AnswerFileDialog(picked);
+                Click(form, "ButtonImport");
+                Assert.True(File.Exists(Path.Combine(StaticGlobals.DBDiffDir, "DBN088.pck")));
+                Assert.Contains("DBN088", Names(form, "DataGridFiles"));
+                Assert.Contains("UploadDbDiffStatistics P0000 | DBN088", box.ServiceLog);
+                Assert.True(File.Exists(box.UnitFile("Data/Sign.dat")));
+                Assert.Empty(box.Boxes);
+
+                box.Answer = text => DialogResult.No;
+                Sandbox.AnswerFileDialog(picked);
+                Click(form, "ButtonImport");
+                Assert.Equal(new[] { StaticGlobals.LOC.GetString("IDS_OVERWRITE_FILE", "new pack.pck") }, box.Boxes);
+            }
         }
 
         [Fact]

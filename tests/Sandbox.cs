@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PWGGlobals;
@@ -70,6 +71,27 @@ namespace LordeFen.Tests
             var end = DateTime.Now.AddSeconds(seconds);
             while (!until() && DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
             Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Answers the next file dialog as a user does: types the name and presses its Save or
+        /// Open button (null: Cancel). Mono's dialog is reached through its own controls.
+        /// </summary>
+        public static void AnswerFileDialog(string path)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+                if (open == null) return;
+                timer.Stop();
+                object dialog = Field<object>(open, "owner");
+                FieldInfo Control(string name) { return typeof(FileDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic); }
+                if (path == null) { ((Button)Control("cancelButton").GetValue(dialog)).PerformClick(); return; }
+                ((ComboBox)Control("fileNameComboBox").GetValue(dialog)).Text = path;
+                ((Button)Control("openSaveButton").GetValue(dialog)).PerformClick();
+            };
+            timer.Start();
         }
 
         /// <summary>Calls a private member of the program's own classes.</summary>

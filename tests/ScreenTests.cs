@@ -153,7 +153,10 @@ namespace LordeFen.Tests
         static ExtraFileForm ExtraFile(byte[] data)
         {
             var form = new ExtraFileForm();
-            typeof(ExtraFileForm).GetField("Data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, data);
+            string file = Path.Combine(Path.GetDirectoryName(PWGIIIDevice.Folder), "vinpin.bin");
+            File.WriteAllBytes(file, data);
+            Sandbox.AnswerFileDialog(file);
+            Start(form, "buttonBrowse_Click");
             Start(form, "buttonAvvia_Click");
             return form;
         }
@@ -182,8 +185,56 @@ namespace LordeFen.Tests
             }
         }
 
-        // The Download, Download Log and Upload screens save or read through their designer's file
-        // dialog, which a test cannot answer: only the paths that stop before it are tested.
+        [Fact]
+        public void DownloadSavesTheBackupWhereTheUserChooses()
+        {
+            using (var box = new Sandbox())
+            {
+                string saved = Path.Combine(box.Root, "backup.usr");
+                Sandbox.AnswerFileDialog(null);
+                Start(new DownloadForm());
+                Sandbox.AnswerFileDialog(saved);
+                Start(new DownloadForm());
+                Assert.Equal(File.ReadAllBytes(Path.Combine(box.Unit, "unique.bin")), File.ReadAllBytes(saved));
+                Assert.Single(Directory.GetFiles(box.Root));
+            }
+        }
+
+        [Fact]
+        public void UploadWritesAndInstallsTheChosenBackupOnlyWhenConfirmed()
+        {
+            using (var box = new Sandbox())
+            {
+                string file = Path.Combine(box.Root, "other.usr");
+                File.WriteAllBytes(file, PWGSTRUCTURE.BuildBackup(false));
+                PWGIIIDevice.SetValue("Status", "51");
+                box.Answer = text => DialogResult.No;
+                Sandbox.AnswerFileDialog(file);
+                Start(new UploadForm(), "buttonBrowse_Click");
+                Assert.NotEqual(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(box.Unit, "unique.bin")));
+
+                box.Answer = text => DialogResult.Yes;
+                Sandbox.AnswerFileDialog(file);
+                Start(new UploadForm(), "buttonBrowse_Click");
+                Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(box.Unit, "unique.bin")));
+                Assert.Equal("160", box.UnitValue("Status"));
+                Assert.Equal(new[] { T("IDS_CONFIRM_UPLOAD"), T("IDS_CONFIRM_UPLOAD"), T("IDS_WRITE_OK") }, box.Boxes);
+            }
+        }
+
+        [Fact]
+        public void DownloadLogSavesWhatTheProgramWroteToTheUnit()
+        {
+            using (var box = new Sandbox())
+            {
+                StaticGlobals.PWGIII.WriteToLog(0);
+                string saved = Path.Combine(box.Root, "unit.usrlog");
+                Sandbox.AnswerFileDialog(saved);
+                Start(new DownloadLogForm());
+                Assert.Contains("Connected to", File.ReadAllText(saved));
+            }
+        }
+
         [Fact]
         public void DownloadsWithNothingToReadShowTheErrorAndOpenNoDialog()
         {

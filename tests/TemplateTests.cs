@@ -26,7 +26,8 @@ namespace LordeFen.Tests
 
         static void Choose(UpgradeForm form, string template)
         {
-            typeof(UpgradeForm).GetField("templateFileName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, template);
+            Sandbox.AnswerFileDialog(template);
+            Sandbox.Call(form, "buttonBrowseTemplate_Click", null, EventArgs.Empty);
         }
 
         /// <summary>The sample archive's entries, changed by edit, zipped again with the same password.</summary>
