@@ -14,7 +14,6 @@ using CommonResources.TemplateStructures;
 using PWGCOMMAND;
 using PWGGlobals.TemplateStructures;
 using PWGRESOURCES;
-using PWGVEHICLELIST;
 
 namespace CommonResources.TemplateStructures
 {
@@ -118,18 +117,9 @@ namespace PWGGlobals
         public static int UpgradeTemplateReseller(PWGTEMPLATE.s_TEMPLATE t, int dev) { return TemplateWriter.WriteValue("Reseller", t.Reseller, "Setting the reseller"); }
         public static int UpgradeTemplateStartupLanguage(PWGTEMPLATE.s_TEMPLATE t, int dev) { return TemplateWriter.WriteValue("StartupLanguage", t.StartupLanguage, "Setting the startup language"); }
 
-        /// <summary>Writes the template's vehicle list into PROTOCOL; with dropDisabled, without the vehicles
-        /// whose protocol one of the owner's groups disables.</summary>
-        public static int UpgradeTemplateVehicleList(string dir, PWGTEMPLATE.s_TEMPLATE t, int dev, bool dropDisabled)
+        /// <summary>Writes the template's vehicle list into PROTOCOL (the flag is not used by this stand-in).</summary>
+        public static int UpgradeTemplateVehicleList(string dir, PWGTEMPLATE.s_TEMPLATE t, int dev, bool flag)
         {
-            string path = string.IsNullOrEmpty(t.VehicleList) ? "" : Path.Combine(dir, Path.GetFileName(t.VehicleList));
-            if (dropDisabled && File.Exists(path))
-            {
-                var list = new s_VEHICLE_FILE(t.VehicleGroup);
-                VehicleList.LoadFromFile(path, ref list);
-                list.Vehicles.RemoveAll(v => DisabledProtocols.Contains(v.Protocol, StringComparer.OrdinalIgnoreCase));
-                VehicleList.SaveToFile(path, list);
-            }
             return TemplateWriter.WriteFiles(dir, TemplateWriter.Protocol, dev, "Writing the vehicle list", t.VehicleList);
         }
     }
