@@ -13,11 +13,15 @@ namespace LordeFen
     {
         public LanguagesForm()
         {
+            FormBorderStyle = FormBorderStyle.None;
+            var title = new Label { Text = StaticGlobals.LOC.GetString("IDS_LANGUAGES"), Dock = DockStyle.Top, Height = 32, TextAlign = ContentAlignment.MiddleCenter, Font = new Font("Microsoft Sans Serif", 12, FontStyle.Bold) };
+            StaticGlobals.SetTheme(new System.Collections.Generic.List<StaticGlobals.s_PANEL> { new StaticGlobals.s_PANEL(this, title) });
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(20) };
             AddLanguage(panel, "English", "en-US", Properties.Resources.bandiera_enu);
             AddLanguage(panel, "Italiano", "it-IT", Properties.Resources.bandiera_ita);
             AddLanguage(panel, "Deutsch", "de-DE", Properties.Resources.bandiera_deu);
             Controls.Add(panel);
+            Controls.Add(title);
         }
 
         private void AddLanguage(Control panel, string name, string culture, Image flag)

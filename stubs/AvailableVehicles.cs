@@ -18,6 +18,7 @@ namespace AvailableVehiclesForm
         public AvailableVehiclesForm(bool editable)
         {
             Dock = DockStyle.Fill;
+            FormBorderStyle = FormBorderStyle.None;
             foreach (string c in new[] { "Brand", "Model", "Description", "Engine", "HP", "ECU", "ECU version" }) listVehicles.Columns.Add(c, 100);
             Controls.Add(listVehicles);
             Controls.Add(labelTitle);

@@ -127,6 +127,7 @@ namespace CommonComponents
         public DataLoggingForm()
         {
             Text = StaticGlobals.LOC.GetString("IDS_DATALOGGING");
+            FormBorderStyle = FormBorderStyle.None;
             Controls.Add(new Label { Text = Text, Dock = DockStyle.Top, Font = new Font(SystemFonts.DefaultFont.FontFamily, 12, FontStyle.Bold), Height = 32, TextAlign = ContentAlignment.MiddleCenter });
         }
     }
@@ -138,6 +139,7 @@ namespace CommonComponents
         {
             Text = "Work in progress";
             Dock = DockStyle.Fill;
+            FormBorderStyle = FormBorderStyle.None;
             Controls.Add(new Label { Text = Text, Dock = DockStyle.Top, Font = new Font(SystemFonts.DefaultFont.FontFamily, 12, FontStyle.Bold), Height = 32, TextAlign = ContentAlignment.MiddleCenter });
         }
     }
