@@ -1,5 +1,5 @@
 // Stand-in for the PWGBACKUPDEFS library: the layout of the unit's backup ("unique") file, with
-// the parsers the program calls and the builders the unit stand-in and the tests use.
+// the parsers the program calls and the builders the tests use.
 //
 // Header, HEADER_SIZE = 512 bytes (LE = low byte first):
 //   0..3    magic "PWGU"
@@ -94,21 +94,6 @@ namespace PWGBACKUPDEFS
             c.ECUDesc.ECU1.Description = GetText(b, 176);
             c.ECUDesc.ECU2.Description = GetText(b, 208);
             data.CarData = c;
-        }
-
-        /// <summary>The inverse of BufferToDATA: the 240-byte CarData block.</summary>
-        public static byte[] DataToBuffer(s_DATA data)
-        {
-            var b = new byte[DATA_SIZE];
-            var c = data.CarData;
-            if (c.SerialNumber != null) Array.Copy(c.SerialNumber, b, Math.Min(8, c.SerialNumber.Length));
-            b[8] = c.PWG_Type;
-            BitConverter.GetBytes(c.PWG_HW).CopyTo(b, 10);
-            BitConverter.GetBytes(c.PWG_SW).CopyTo(b, 12);
-            var d = c.ECUDesc;
-            string[] texts = { d.Type.Description, d.HW.Description, d.SW.Description, d.CAL.Description, d.VIN.Description, d.ECU1.Description, d.ECU2.Description };
-            for (int i = 0; i < texts.Length; i++) PutText(b, 16 + i * DESC_SIZE, texts[i]);
-            return b;
         }
 
         /// <summary>Raw deflate: replaces data with its decompressed bytes and returns 0, or

@@ -64,14 +64,7 @@ namespace PWGCOMMAND
         const string SessionEnd = "Fine sessione";
 
         /// <summary>The unit's folder, or null when no unit is plugged in.</summary>
-        public static string Folder
-        {
-            get
-            {
-                string d = Environment.GetEnvironmentVariable("PWG_DEVICE");
-                return !string.IsNullOrEmpty(d) && Directory.Exists(d) ? d : null;
-            }
-        }
+        public static string Folder { get { return KeyFile.Folder("PWG_DEVICE"); } }
 
         static string Ini { get { return Path.Combine(Folder, "device.ini"); } }
         static string Fs(string path = "") { return KeyFile.Under(Path.Combine(Folder, "fs"), path); }
@@ -201,13 +194,8 @@ namespace PWGCOMMAND
             var list = new List<s_REPORT>();
             int err = Run(() =>
             {
-                string root = Fs();
-                Directory.CreateDirectory(root);
-                foreach (string f in Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(x => x))
-                {
-                    byte[] d = File.ReadAllBytes(f);
-                    list.Add(new s_REPORT { FileName = f.Substring(root.Length).TrimStart('/').Replace('/', '\\'), CRC32 = KeyFile.Crc32(d), Length = (uint)d.Length });
-                }
+                Directory.CreateDirectory(Fs());
+                list.AddRange(KeyFile.Files(Fs()).Select(f => new s_REPORT { FileName = f.Key, CRC32 = KeyFile.Crc32(f.Value), Length = (uint)f.Value.Length }));
                 return 0;
             });
             report = list;
@@ -352,12 +340,18 @@ namespace PWGCOMMAND
             return err;
         }
 
-        static bool FindSection(int type, out s_INDEX_ENTRY entry)
+        /// <summary>Reads the backup and finds a section of it in its index: 0 or the unit's error code.</summary>
+        static int FindSection(int type, out byte[] file, out s_INDEX_ENTRY entry)
         {
             var index = new s_INDEX();
-            new PWGSTRUCTURE().BufferToINDEX(File.ReadAllBytes(Unique), 0, ref index);
-            entry = index.SectionList.FirstOrDefault(x => x.Type == type);
-            return index.SectionList.Any(x => x.Type == type);
+            file = null;
+            entry = default(s_INDEX_ENTRY);
+            if (!File.Exists(Unique)) return (int)PWGIII_DEVICE_ERROR.U_FILE_NOTFOUND;
+            file = File.ReadAllBytes(Unique);
+            new PWGSTRUCTURE().BufferToINDEX(file, 0, ref index);
+            if (!index.SectionList.Any(x => x.Type == type)) return (int)PWGIII_DEVICE_ERROR.SECTION_NOT_PRESENT;
+            entry = index.SectionList.First(x => x.Type == type);
+            return 0;
         }
 
         public int DownloadSection(int dev, int type, int length, ref byte[] data)
@@ -366,10 +360,10 @@ namespace PWGCOMMAND
             int err = Run(() =>
             {
                 s_INDEX_ENTRY e;
-                if (!File.Exists(Unique)) return (int)PWGIII_DEVICE_ERROR.U_FILE_NOTFOUND;
-                if (!FindSection(type, out e)) return (int)PWGIII_DEVICE_ERROR.SECTION_NOT_PRESENT;
-                d = File.ReadAllBytes(Unique).Skip((int)e.Offset).Take(length).ToArray();
-                return 0;
+                byte[] file;
+                int found = FindSection(type, out file, out e);
+                if (found == 0) d = file.Skip((int)e.Offset).Take(length).ToArray();
+                return found;
             });
             if (err == 0) data = d;
             return err;
@@ -382,10 +376,10 @@ namespace PWGCOMMAND
             int err = Run(() =>
             {
                 s_INDEX_ENTRY e;
-                if (!File.Exists(Unique)) return (int)PWGIII_DEVICE_ERROR.U_FILE_NOTFOUND;
-                if (!FindSection(type, out e)) return (int)PWGIII_DEVICE_ERROR.SECTION_NOT_PRESENT;
+                byte[] file;
+                int found = FindSection(type, out file, out e);
                 d = e.Description;
-                return 0;
+                return found;
             });
             if (err == 0) description = d;
             return err;

@@ -179,19 +179,22 @@ namespace PWGGlobals
             if (err != 0) return err;
             foreach (var p in protocols)
             {
-                string name = Path.GetFileName(p.Key.Name.Replace('\\', '/'));
-                if (report.Any(r => Path.GetFileName(r.FileName.Replace('\\', '/')).Equals(name, StringComparison.OrdinalIgnoreCase) && r.CRC32 == p.Key.CRC32)) continue;
+                string name = FileOf(p.Key.Name);
+                if (report.Any(r => FileOf(r.FileName).Equals(name, StringComparison.OrdinalIgnoreCase) && r.CRC32 == p.Key.CRC32)) continue;
                 File.WriteAllBytes(Path.Combine(dir, name), p.Value);
             }
             return 0;
         }
+
+        /// <summary>The file name of a unit or service name, whose folders are joined with backslashes.</summary>
+        static string FileOf(string name) { return Path.GetFileName(name.Replace('\\', '/')); }
 
         static IEnumerable<string> DisabledProtocols { get { return GroupList.SelectMany(g => g.DisabledProtocols); } }
 
         /// <summary>A protocol that one of the owner's groups disables.</summary>
         public static bool IsProtocolOfDisabledVehicle(string name)
         {
-            string file = Path.GetFileName(name.Replace('\\', '/'));
+            string file = FileOf(name);
             return !Path.GetExtension(file).Equals(VehicleList.DefaultListFileExt, StringComparison.OrdinalIgnoreCase)
                 && DisabledProtocols.Contains(Path.GetFileNameWithoutExtension(file), StringComparer.OrdinalIgnoreCase);
         }
@@ -199,7 +202,7 @@ namespace PWGGlobals
         /// <summary>A vehicle list of another group than the unit's.</summary>
         public static bool IsWrongVehicleList(string name)
         {
-            string file = Path.GetFileName(name.Replace('\\', '/'));
+            string file = FileOf(name);
             return Path.GetExtension(file).Equals(VehicleList.DefaultListFileExt, StringComparison.OrdinalIgnoreCase)
                 && !Path.GetFileNameWithoutExtension(file).Equals(DefaultVehiclesFileName(UnitGroup), StringComparison.OrdinalIgnoreCase);
         }

@@ -33,6 +33,21 @@ namespace PWGGlobals
             File.WriteAllLines(path, d.Select(p => p.Key + "=" + p.Value));
         }
 
+        /// <summary>The folder an environment variable names, or null when there is none.</summary>
+        public static string Folder(string variable)
+        {
+            string d = Environment.GetEnvironmentVariable(variable);
+            return !string.IsNullOrEmpty(d) && Directory.Exists(d) ? d : null;
+        }
+
+        /// <summary>Every file below a folder, by its relative name with backslashes, with its bytes.</summary>
+        public static IEnumerable<KeyValuePair<string, byte[]>> Files(string root)
+        {
+            if (!Directory.Exists(root)) yield break;
+            foreach (string f in Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(x => x))
+                yield return new KeyValuePair<string, byte[]>(f.Substring(root.Length).TrimStart('/').Replace('/', '\\'), File.ReadAllBytes(f));
+        }
+
         /// <summary>A path given with backslashes, under a folder of this machine.</summary>
         public static string Under(string folder, string path)
         {

@@ -38,14 +38,7 @@ namespace PWGSERVICE
         Interface.ITranslate loc;
         string productID = "", packageID = "";
 
-        static string Folder
-        {
-            get
-            {
-                string d = Environment.GetEnvironmentVariable("PWG_SERVICE");
-                return !string.IsNullOrEmpty(d) && Directory.Exists(d) ? d : null;
-            }
-        }
+        static string Folder { get { return KeyFile.Folder("PWG_SERVICE"); } }
 
         static string Ini { get { return Path.Combine(Folder, "service.ini"); } }
 
@@ -109,22 +102,18 @@ namespace PWGSERVICE
             return 0;
         }
 
-        static IEnumerable<s_UPDFILEINFO> List(string dir)
+        /// <summary>The files of one of the service's folders, each with its description.</summary>
+        static IEnumerable<KeyValuePair<s_UPDFILEINFO, byte[]>> List(string dir)
         {
-            string root = Path.Combine(Folder, dir);
-            if (!Directory.Exists(root)) yield break;
-            foreach (string f in Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(x => x))
-            {
-                byte[] d = File.ReadAllBytes(f);
-                yield return new s_UPDFILEINFO { Name = f.Substring(root.Length).TrimStart('/').Replace('/', '\\'), CRC32 = KeyFile.Crc32(d), MD5 = MD5COMPUTE.MD5Comp.Hash(d) };
-            }
+            return KeyFile.Files(Path.Combine(Folder, dir)).Select(f => new KeyValuePair<s_UPDFILEINFO, byte[]>(
+                new s_UPDFILEINFO { Name = f.Key, CRC32 = KeyFile.Crc32(f.Value), MD5 = MD5COMPUTE.MD5Comp.Hash(f.Value) }, f.Value));
         }
 
         /// <summary>The files offered, and the firmware number offered with them.</summary>
         public int MakeDownloadList(ref List<s_UPDFILEINFO> list, ref string firmware)
         {
             if (!IsConnected()) return NO_INTERNET;
-            list.AddRange(List("files"));
+            list.AddRange(List("files").Select(f => f.Key));
             firmware = KeyFile.Get(Ini, "FW", "0");
             return 0;
         }
@@ -142,7 +131,7 @@ namespace PWGSERVICE
         public int GetTestProtocols(ref List<KeyValuePair<s_UPDFILEINFO, byte[]>> protocols)
         {
             if (!IsConnected()) return NO_INTERNET;
-            protocols = List("test").Select(i => new KeyValuePair<s_UPDFILEINFO, byte[]>(i, File.ReadAllBytes(KeyFile.Under(Path.Combine(Folder, "test"), i.Name)))).ToList();
+            protocols = List("test").ToList();
             return 0;
         }
 

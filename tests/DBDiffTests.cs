@@ -14,10 +14,7 @@ namespace LordeFen.Tests
         /// <summary>The screen opened on the identified unit, the sample packs on disk and the car list in place.</summary>
         static DBDiffSync Open(Sandbox box, Action beforeShown = null)
         {
-            var main = box.Main();
-            Sandbox.Field<Timer>(main, "timerDetectUser").Enabled = false; // no detection runs beside the test
-            StaticGlobals.PWGIII.IdentifyDevice(0, ref StaticGlobals.masterDevice.Info);
-            StaticGlobals.PWGIII.Get_Device_Version(0, ref StaticGlobals.masterDevice.Version);
+            var main = box.Identified();
             File.Copy(Path.Combine(box.Service, "files", "Protocol", "Vehicles_CAR.vhl"), Path.Combine(StaticGlobals.ProtocolsDir, "Vehicles_CAR.vhl"));
             foreach (string f in Directory.GetFiles(Path.Combine(box.Root, "packs"))) File.Copy(f, Path.Combine(StaticGlobals.DBDiffDir, Path.GetFileName(f)));
             beforeShown?.Invoke();

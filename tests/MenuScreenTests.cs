@@ -17,9 +17,7 @@ namespace LordeFen.Tests
             var main = box.Main();
             main.Show(); // its screens show only in a shown window
             Application.DoEvents();
-            Sandbox.Field<System.Windows.Forms.Timer>(main, "timerDetectUser").Enabled = false; // no detection mid-test
-            StaticGlobals.PWGIII.IdentifyDevice(0, ref StaticGlobals.masterDevice.Info);
-            StaticGlobals.PWGIII.Get_Device_Version(0, ref StaticGlobals.masterDevice.Version);
+            box.Identified(main);
             StaticGlobals.s_VEHICLE_INFO vInfo = StaticGlobals.VehicleInfo.First(x => x.VehicleType == StaticGlobals.masterDevice.Info.Contracts);
             tree = Sandbox.Field<TreeMenu>(main, "treeMenu");
             tree.AddNode(new TreeMenuNode(vInfo.NodeName, "Vehicles", vInfo.NodeIDS, 0, 3));

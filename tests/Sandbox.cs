@@ -65,6 +65,17 @@ namespace LordeFen.Tests
             return form;
         }
 
+        /// <summary>The main window (made here unless given) with the unit identified as the detection
+        /// does it, and no detection running beside the test.</summary>
+        public MainForm Identified(MainForm form = null)
+        {
+            form = form ?? Main();
+            Field<Timer>(form, "timerDetectUser").Enabled = false;
+            StaticGlobals.PWGIII.IdentifyDevice(0, ref StaticGlobals.masterDevice.Info);
+            StaticGlobals.PWGIII.Get_Device_Version(0, ref StaticGlobals.masterDevice.Version);
+            return form;
+        }
+
         /// <summary>Lets the window's queued work (the update search's completion) run.</summary>
         public static void Pump(Func<bool> until, int seconds = 30)
         {

@@ -15,10 +15,7 @@ namespace LordeFen.Tests
         /// <summary>The Update Template screen on an identified unit, its template chosen as Browse would.</summary>
         static UpgradeForm Screen(Sandbox box, string template)
         {
-            var form = new UpgradeForm { MdiParent = box.Main() };
-            Sandbox.Field<Timer>(form.MdiParent, "timerDetectUser").Enabled = false; // no detection mid-test
-            StaticGlobals.PWGIII.IdentifyDevice(0, ref StaticGlobals.masterDevice.Info);
-            StaticGlobals.PWGIII.Get_Device_Version(0, ref StaticGlobals.masterDevice.Version);
+            var form = new UpgradeForm { MdiParent = box.Identified() };
             Sandbox.Call(form, "UpgradeForm_Shown", form, EventArgs.Empty);
             Choose(form, template);
             return form;

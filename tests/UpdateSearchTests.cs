@@ -11,16 +11,6 @@ namespace LordeFen.Tests
 {
     public class UpdateSearchTests
     {
-        // The main window on the sandbox, and the unit identified as the detection does it.
-        static MainForm Identified(Sandbox box)
-        {
-            var form = box.Main();
-            Sandbox.Field<Timer>(form, "timerDetectUser").Enabled = false;
-            StaticGlobals.PWGIII.IdentifyDevice(0, ref StaticGlobals.masterDevice.Info);
-            StaticGlobals.PWGIII.Get_Device_Version(0, ref StaticGlobals.masterDevice.Version);
-            return form;
-        }
-
         static string[] Updates() { return Directory.GetFiles(StaticGlobals.UpdateDir).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal).ToArray(); }
         static string Data(string path) { return Path.Combine(StaticGlobals.WorkingDir, path); }
         static void Complete(MainForm form, object result) { Sandbox.Call(form, "DownloadUpdates_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(result, null, false)); }
@@ -36,7 +26,7 @@ namespace LordeFen.Tests
         {
             using (var box = new Sandbox())
             {
-                var form = Identified(box);
+                var form = box.Identified();
                 string marker = Path.Combine(box.Root, "installed");
                 string dir = Directory.CreateDirectory(Path.Combine(box.Service, "installers", "PWG3User")).FullName;
                 File.WriteAllText(Path.Combine(dir, "LordeFen.exe"), "#!/bin/sh\necho ok > '" + marker + "'\n");
@@ -56,7 +46,7 @@ namespace LordeFen.Tests
         {
             using (var box = new Sandbox())
             {
-                var form = Identified(box);
+                var form = box.Identified();
                 Assert.Equal(0, form.mySearchUpdates(null));
                 // P001 is on the unit with the same CRC, P099 is disabled by the owner's group.
                 Assert.Equal(new[] { "Languages.lng", "P012.prt" }, Updates());
@@ -95,7 +85,7 @@ namespace LordeFen.Tests
         {
             using (var box = new Sandbox())
             {
-                var form = Identified(box);
+                var form = box.Identified();
                 // A protocol held with another CRC, and a vehicle list with another MD5.
                 File.WriteAllText(box.UnitFile("PROTOCOL/P001.prt"), "old");
                 Directory.CreateDirectory(Data("Protocol"));
@@ -136,7 +126,7 @@ namespace LordeFen.Tests
         {
             using (var box = new Sandbox())
             {
-                var form = Identified(box);
+                var form = box.Identified();
                 File.WriteAllText(Path.Combine(StaticGlobals.UpdateDir, "P012.prt"), "x");
                 StaticGlobals.masterDevice.Info.SN = "another unit";
                 Complete(form, 0);
