@@ -112,10 +112,10 @@ namespace LordeFen {
 
         /// <summary>
         /// The current level is saved before being changed, so ResetTreeMenu can restore it.
-        /// Calling this twice without a reset loses the first saved level.
+        /// While the menu is disabled, the level saved before is kept.
         /// </summary>
         public void EnableTreeMenu(byte enableFlag) {
-          currentFlag = this.treeMenu.GetEnableLevel();
+          if (this.treeMenu.GetEnableLevel() != 0) currentFlag = this.treeMenu.GetEnableLevel();
           this.treeMenu.EnableNodes(enableFlag);
         }
 
@@ -641,7 +641,7 @@ namespace LordeFen {
                                 }
                                 if (showTrace) StaticGlobals.progressForm.SetMessage(idsTrace);
                             }
-                            else {
+                            if (err == 0) {
                                 err = StaticGlobals.CreateCustomVehicleList();
                                 if (err != 0) {
                                     StaticGlobals.LOC.ErrorMessage(StaticGlobals.PWGIII.ErrorText(err));

@@ -1,5 +1,5 @@
 // Stand-in for the PWGBACKUPDEFS library: the layout of the unit's backup ("unique") file, with
-// the parsers the program calls and the builders the tests use.
+// the parsers the program calls.
 //
 // Header, HEADER_SIZE = 512 bytes (LE = low byte first):
 //   0..3    magic "PWGU"
@@ -63,13 +63,6 @@ namespace PWGBACKUPDEFS
             return Encoding.UTF8.GetString(b, o, n);
         }
 
-        static void PutText(byte[] b, int o, string s)
-        {
-            // Shortens the text by whole characters until it fits the field.
-            while (Encoding.UTF8.GetByteCount(s ?? "") > DESC_SIZE) s = s.Substring(0, s.Length - 1);
-            Encoding.UTF8.GetBytes(s ?? "", 0, (s ?? "").Length, b, o);
-        }
-
         /// <summary>Reads the index from a header; a header without the magic gives an empty list.</summary>
         public void BufferToINDEX(byte[] buffer, int offset, ref s_INDEX index)
         {
@@ -111,41 +104,6 @@ namespace PWGBACKUPDEFS
                 }
             }
             catch { return 0x61; }
-        }
-
-        /// <summary>Raw deflate of data.</summary>
-        public static byte[] GenericCompress(byte[] data)
-        {
-            var o = new MemoryStream();
-            using (var z = new DeflateStream(o, CompressionMode.Compress)) z.Write(data, 0, data.Length);
-            return o.ToArray();
-        }
-
-        /// <summary>A whole backup file: the header, then each section's bytes (compressed when
-        /// asked). Offset and Length of the entries are filled here; Type and Description are kept.</summary>
-        public static byte[] BuildBackup(bool compressed, params KeyValuePair<s_INDEX_ENTRY, byte[]>[] sections)
-        {
-            if (sections.Length > MAX_SECTIONS) throw new ArgumentException("At most " + MAX_SECTIONS + " sections");
-            var file = new MemoryStream();
-            var h = new byte[HEADER_SIZE];
-            Magic.CopyTo(h, 0);
-            h[4] = 1;
-            BitConverter.GetBytes((ushort)sections.Length).CopyTo(h, 6);
-            h[14] = (byte)(compressed ? 2 : 1);
-            file.Write(h, 0, HEADER_SIZE);
-            for (int i = 0, o = 16; i < sections.Length; i++, o += ENTRY_SIZE)
-            {
-                byte[] s = compressed ? GenericCompress(sections[i].Value) : sections[i].Value;
-                h[o] = sections[i].Key.Type;
-                BitConverter.GetBytes((uint)file.Length).CopyTo(h, o + 4);
-                BitConverter.GetBytes((uint)s.Length).CopyTo(h, o + 8);
-                PutText(h, o + 12, sections[i].Key.Description);
-                file.Write(s, 0, s.Length);
-            }
-            BitConverter.GetBytes((uint)file.Length).CopyTo(h, 8);
-            var r = file.ToArray();
-            h.CopyTo(r, 0);
-            return r;
         }
     }
 }

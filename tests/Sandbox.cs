@@ -116,6 +116,40 @@ namespace LordeFen.Tests
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
 
+        /// <summary>Raw deflate of data.</summary>
+        public static byte[] GenericCompress(byte[] data)
+        {
+            var o = new MemoryStream();
+            using (var z = new System.IO.Compression.DeflateStream(o, System.IO.Compression.CompressionMode.Compress)) z.Write(data, 0, data.Length);
+            return o.ToArray();
+        }
+
+        /// <summary>A whole backup file in the layout of stubs/Backup.cs: the header, then each
+        /// section's bytes (compressed when asked), at the offsets and lengths its index gives.</summary>
+        public static byte[] BuildBackup(bool compressed, params System.Collections.Generic.KeyValuePair<PWGBACKUPDEFS.s_INDEX_ENTRY, byte[]>[] sections)
+        {
+            var file = new MemoryStream();
+            var h = new byte[PWGBACKUPDEFS.PWGSTRUCTURE.HEADER_SIZE];
+            System.Text.Encoding.ASCII.GetBytes("PWGU").CopyTo(h, 0);
+            h[4] = 1;
+            BitConverter.GetBytes((ushort)sections.Length).CopyTo(h, 6);
+            h[14] = (byte)(compressed ? 2 : 1);
+            file.Write(h, 0, h.Length);
+            for (int i = 0, o = 16; i < sections.Length; i++, o += 44)
+            {
+                byte[] s = compressed ? GenericCompress(sections[i].Value) : sections[i].Value;
+                h[o] = sections[i].Key.Type;
+                BitConverter.GetBytes((uint)file.Length).CopyTo(h, o + 4);
+                BitConverter.GetBytes((uint)s.Length).CopyTo(h, o + 8);
+                System.Text.Encoding.UTF8.GetBytes(sections[i].Key.Description).CopyTo(h, o + 12);
+                file.Write(s, 0, s.Length);
+            }
+            BitConverter.GetBytes((uint)file.Length).CopyTo(h, 8);
+            var r = file.ToArray();
+            h.CopyTo(r, 0);
+            return r;
+        }
+
         MainForm main;
 
         public void Dispose()

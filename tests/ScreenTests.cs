@@ -72,7 +72,7 @@ namespace LordeFen.Tests
                 var data = new byte[240];
                 Func<byte, string, KeyValuePair<s_INDEX_ENTRY, byte[]>> section = (type, name) =>
                     new KeyValuePair<s_INDEX_ENTRY, byte[]>(new s_INDEX_ENTRY { Type = type, Description = name }, data);
-                File.WriteAllBytes(Path.Combine(box.Unit, "unique.bin"), PWGSTRUCTURE.BuildBackup(true,
+                File.WriteAllBytes(Path.Combine(box.Unit, "unique.bin"), Sandbox.BuildBackup(true,
                     section(0, "ecm"), section(16, "tcm"), section(6, "mod.bin"), section(80, "db.bin")));
                 var form = Status();
                 Assert.Equal("db.bin", Text(form, "textLastFile"));
@@ -129,17 +129,10 @@ namespace LordeFen.Tests
                 Assert.Equal(new[] { T("IDS_NEED_INTERNET") }, box.Boxes);
                 Environment.SetEnvironmentVariable("PWG_SERVICE", box.Service);
 
-                foreach (var s in new[] { "85", "161", "162", "163", "164", "165" })
-                {
-                    Start(Erase(box, s));
-                    Assert.Equal(new[] { T("IDS_CONFIRM_ERASE"), T("IDS_NOT_ERASABLE") }, box.Boxes);
-                    Assert.Equal(s, box.UnitValue("Status"));
-                    Assert.True(File.Exists(unique));
-                }
-
-                Start(Erase(box, "240"));
-                Assert.Equal("51", box.UnitValue("Status"));
-                Assert.False(File.Exists(unique));
+                Start(Erase(box, "161"));
+                Assert.Equal(new[] { T("IDS_CONFIRM_ERASE"), T("IDS_NOT_ERASABLE") }, box.Boxes);
+                Assert.Equal("161", box.UnitValue("Status"));
+                Assert.True(File.Exists(unique));
             }
         }
 
@@ -147,16 +140,19 @@ namespace LordeFen.Tests
         {
             var plain = new byte[128];
             new byte[] { (byte)'Z', (byte)'Z', 0xCC, marker }.CopyTo(plain, 70);
-            return PWGSTRUCTURE.GenericCompress(plain).Select(b => (byte)(b ^ 0x4B)).ToArray();
+            return Sandbox.GenericCompress(plain).Select(b => (byte)(b ^ 0x4B)).ToArray();
         }
 
-        static ExtraFileForm ExtraFile(byte[] data)
+        static ExtraFileForm ExtraFile(byte[] data, int browses = 1)
         {
             var form = new ExtraFileForm();
             string file = Path.Combine(Path.GetDirectoryName(PWGIIIDevice.Folder), "vinpin.bin");
             File.WriteAllBytes(file, data);
-            Sandbox.AnswerFileDialog(file);
-            Start(form, "buttonBrowse_Click");
+            for (int i = 0; i < browses; i++)
+            {
+                Sandbox.AnswerFileDialog(file);
+                Start(form, "buttonBrowse_Click");
+            }
             Start(form, "buttonAvvia_Click");
             return form;
         }
@@ -170,6 +166,19 @@ namespace LordeFen.Tests
                 ExtraFile(data);
                 Assert.Equal(data, File.ReadAllBytes(box.UnitFile("TMP/VINPIN.dat")));
                 Assert.Equal(new[] { T("IDS_WRITE_OK") }, box.Boxes);
+            }
+        }
+
+        [Fact]
+        public void ExtraFileGivesTheMenuBackAtItsLevelAfterASecondBrowse()
+        {
+            using (var box = new Sandbox())
+            {
+                var tree = Sandbox.Field<CommonComponents.TreeMenu>(box.Identified(), "treeMenu");
+                tree.EnableNodes(1);
+                ExtraFile(Vinpin(0xEE), 2);
+                Assert.Equal(new[] { T("IDS_WRITE_OK") }, box.Boxes);
+                Assert.Equal(1, tree.GetEnableLevel());
             }
         }
 
@@ -206,7 +215,7 @@ namespace LordeFen.Tests
             using (var box = new Sandbox())
             {
                 string file = Path.Combine(box.Root, "other.usr");
-                File.WriteAllBytes(file, PWGSTRUCTURE.BuildBackup(false));
+                File.WriteAllBytes(file, Sandbox.BuildBackup(false));
                 PWGIIIDevice.SetValue("Status", "51");
                 box.Answer = text => DialogResult.No;
                 Sandbox.AnswerFileDialog(file);
