@@ -190,6 +190,7 @@ namespace LordeFen
                             }
                             ++i; // Aggiorna conta so file del prootocoll
                         }
+                        zFiles.Dispose();
                         // Only the first .pck whose six-character prefix matches is compared. Any
                         // other pack with the same prefix is ignored.
                         break;
@@ -382,6 +383,7 @@ namespace LordeFen
                             break;
                         }
                     }
+                    zFiles.Dispose();
                 }
 
                 if (failed)
@@ -484,6 +486,7 @@ namespace LordeFen
             // The pack's name comes from the first six characters of its first entry, not from the
             // file the user picked. An empty zip makes ElementAt throw.
             string ProtNum = zFiles.Entries.ElementAt<ZipEntry>(0).FileName.Substring(0, 6);
+            zFiles.Dispose();
             // The pack is stored under that six-character name, so that the device list and the
             // disk list can match by prefix.
             if (!Path.GetFileNameWithoutExtension(destFileName).Equals(ProtNum))
@@ -550,6 +553,8 @@ namespace LordeFen
                                 // nothing gathered so far is sent.
                                 if (fre < 0)
                                 {                                  
+                                    zFiles.Dispose();
+                                    StaticGlobals.progressForm.Hide();
                                     StaticGlobals.EnableTreeMenu(1);
                                     ButtonImport.Enabled = true;
                                     ButtonSync.Enabled = true;
@@ -591,6 +596,7 @@ namespace LordeFen
                                 ms.Flush();
                                 ++j; // Aggiorna conta so file del prootocoll
                             }
+                            zFiles.Dispose();
                             break;
                         }
                     }
@@ -627,6 +633,11 @@ namespace LordeFen
             catch (Exception ex)
             {
                 StaticGlobals.WriteSoftwareLog(ex);
+                StaticGlobals.LOC.ErrorMessage("IDS_UPGRADE_WRONG");
+                StaticGlobals.progressForm.Hide();
+                ButtonSync.Enabled = true;
+                ButtonImport.Enabled = true;
+                StaticGlobals.EnableTreeMenu(1);
             }
         }
         #endregion Button Handlers
@@ -821,6 +832,7 @@ namespace LordeFen
                                 posBar = TIMER_bar;
                                 ProgressMessageTest(CommonResources.PROGRESS_MESSAGE.SETPOS, posBar);
                                 Thread.Sleep(1000);
+                                Application.DoEvents();
                             }
                             // After each check the loop keeps polling until the device deletes
                             // end.txt. Without that deletion this loop never ends.
@@ -864,6 +876,8 @@ namespace LordeFen
                             }
                             posBar = TIMER_bar;
                             ProgressMessageTest(CommonResources.PROGRESS_MESSAGE.SETPOS, posBar);
+                            // The timer ticks only while messages are handled.
+                            Application.DoEvents();
                         }
                         StaticGlobals.PWGService.SendLOG(SN, "DBDiff", "Restart Hid " + SN);
                         this.ProgressTimer.Enabled = false;

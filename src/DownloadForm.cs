@@ -64,7 +64,8 @@ namespace LordeFen
                 // Cancelling the dialog discards the bytes that were read.
                 if (saveFileDialog.ShowDialog().Equals(DialogResult.OK))
                 {
-                    System.IO.File.WriteAllBytes(saveFileDialog.FileName, readBytes);
+                    try { System.IO.File.WriteAllBytes(saveFileDialog.FileName, readBytes); }
+                    catch (Exception ex) { StaticGlobals.LOC.ErrorMessage(ex.Message); }
                 }
             }
             buttonStart.Enabled = true;

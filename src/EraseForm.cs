@@ -139,7 +139,7 @@ namespace LordeFen
                 {
                     Cursor.Current = Cursors.Default;
                     if (erase) StaticGlobals.LOC.WaitMessage("IDS_ERASE_OK");
-                    else StaticGlobals.LOC.WarningMessage(warningMessage);
+                    else if (!string.IsNullOrEmpty(warningMessage)) StaticGlobals.LOC.WarningMessage(warningMessage);
                 }
             }
 

@@ -37,9 +37,13 @@ namespace LordeFen
 
             if (openFileDialog.ShowDialog() != DialogResult.OK) return;
 
+            // A file that cannot be read is reported, and nothing changes.
+            byte[] read;
+            try { read = File.ReadAllBytes(openFileDialog.FileName); }
+            catch (Exception ex) { StaticGlobals.LOC.ErrorMessage(ex.Message); return; }
             // The tree menu stays disabled from here until buttonAvvia_Click returns, on any path.
             StaticGlobals.DisableTreeMenu();
-            Data = File.ReadAllBytes(openFileDialog.FileName);
+            Data = read;
             textBoxFileName.Text = StaticGlobals.Common.FileNameEllipsis(openFileDialog.FileName);
             buttonAvvia.Enabled = true;
         }
@@ -65,7 +69,7 @@ namespace LordeFen
             Array.Copy(Data, TmpData, Data.Length);
             Cript_Xor(TmpData);
             iErr = U.GenericDecompress(ref TmpData);
-            if (iErr != 0)
+            if (iErr != 0 || TmpData.Length < 74)
             {
                 StaticGlobals.ResetTreeMenu();
                 StaticGlobals.LOC.WarningMessage("IDS_LOADVINPIN_ERROR");

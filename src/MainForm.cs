@@ -161,7 +161,7 @@ namespace LordeFen {
         private void treeViewMenu_BeforeSelect(object sender, TreeViewCancelEventArgs e) {
             if (e.Cancel) return;
             foreach (Form child in this.MdiChildren) {
-                child.Hide();
+                child.Close();
             }
         }
 
@@ -628,15 +628,14 @@ namespace LordeFen {
                                 bool showTrace = true;
                                 // Code 230 from UnlockDevice is retried up to 3 more times, 2
                                 // seconds apart, for at most about 6 seconds. The trace is shown
-                                // only if every retry still returns 230 or the first error was
-                                // another code.
+                                // unless a retry succeeds.
                                 if (err == 230)
                                 {
                                     for (int i = 0; i < 3; i++)
                                     {
                                         System.Threading.Thread.Sleep(2000);
                                         err = StaticGlobals.UnlockDevice(0, ref idsTrace);
-                                        if (err != 230) { showTrace = false; break; }
+                                        if (err != 230) { showTrace = err != 0; break; }
                                     }
                                 }
                                 if (showTrace) StaticGlobals.progressForm.SetMessage(idsTrace);

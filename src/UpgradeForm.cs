@@ -66,6 +66,7 @@ namespace LordeFen
 		{
 			int xError = 0;
 			MainForm pMainForm = (MainForm)ParentForm;
+			ZipFile ZIP = null;
 			try
 			{
 				// Confirm upgrade request
@@ -84,7 +85,7 @@ namespace LordeFen
 				MemoryStream MS;
 				// The password is set before any entry is read, since every entry below is
 				// extracted through this archive object.
-				ZipFile ZIP = new ZipFile(templateFileName);
+				ZIP = new ZipFile(templateFileName);
 				ZIP.Password = TEMPLATE_PASSWORD;
 
 				// Extract Files
@@ -188,8 +189,15 @@ namespace LordeFen
 			}
 			catch (Exception ex)
 			{
-				// Write log if there's some exception
+				// Write log if there's some exception; the user is told, and the screen and menu
+				// are given back.
 				StaticGlobals.WriteSoftwareLog(ex);
+				if (ZIP != null) ZIP.Dispose();
+				StaticGlobals.LOC.ErrorMessage("IDS_UPGRADE_WRONG");
+				StaticGlobals.progressForm.Hide();
+				buttonBrowseTemplate.Enabled = true;
+				buttonStart.Enabled = true;
+				StaticGlobals.ResetTreeMenu();
 			}
 		}
 

@@ -52,6 +52,12 @@ namespace LordeFen
 			textBoxFileName.Text = openFileDialog.FileName;
 			if (!StaticGlobals.LOC.QuestionMessage("IDS_CONFIRM_UPLOAD").Equals(DialogResult.Yes)) return;
 
+			// The whole file is loaded into memory and sent in a single Upload_Unique call. A file
+			// that cannot be read is reported before anything is disabled.
+			byte[] buffer;
+			try { buffer = File.ReadAllBytes(openFileDialog.FileName); }
+			catch (Exception ex) { StaticGlobals.LOC.ErrorMessage(ex.Message); return; }
+
 			// Disable controls
 			StaticGlobals.DisableTreeMenu();
 			buttonBrowse.Enabled = false;
@@ -61,8 +67,6 @@ namespace LordeFen
 			StaticGlobals.DisplayStatus("IDS_WRITING");
 
 			int ret;
-			// The whole file is loaded into memory and sent in a single Upload_Unique call.
-			byte[] buffer = File.ReadAllBytes(openFileDialog.FileName);
 
 			ret = StaticGlobals.PWGIII.Upload_Unique(0, buffer);
 			Cursor.Current = Cursors.Default;

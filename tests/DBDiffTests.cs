@@ -162,7 +162,25 @@ namespace LordeFen.Tests
                 Assert.Equal(original, File.ReadAllText(part1));
                 Assert.Equal(old, File.GetLastWriteTime(part0));
                 Assert.Equal(Color.LightGreen, Row(form, "DataGridDevice", "DBE012").Cells[0].Style.BackColor);
+
+                // A pack that can no longer be read: the sync says so and gives the screen back.
+                File.WriteAllText(Path.Combine(StaticGlobals.DBDiffDir, "DBE012.pck"), "not a pack");
+                box.Boxes.Clear();
+                Click(form, "ButtonSync");
+                Assert.Equal("The update failed or the file is not valid.", box.Boxes.Last());
+                Assert.True(Sandbox.Field<Button>(form, "ButtonSync").Enabled && !StaticGlobals.progressForm.Visible);
                 form.Dispose();
+            }
+        }
+
+        /// <summary>A progress window that unplugs the unit once it has taken the last file from its drive.</summary>
+        class UnplugAfterTheFiles : CommonResources.ProgressForm
+        {
+            public string Taken;
+            protected override void WndProc(ref Message m)
+            {
+                if (m.Msg == 0x8001 && (int)m.WParam == (int)PROGRESS_MESSAGE.STOP && File.Exists(Taken)) Environment.SetEnvironmentVariable("PWG_DEVICE", null);
+                base.WndProc(ref m);
             }
         }
 
@@ -187,6 +205,36 @@ namespace LordeFen.Tests
                 Assert.False(Directory.Exists(Path.Combine(box.Unit, "drive")));
                 Assert.Contains("DownloadFile Ok!", box.ServiceLog);
                 Assert.Contains("DBM197", Names(form, "DataGridDevice"));
+                Assert.True(Sandbox.Field<Timer>(form.MdiParent, "CheckDevicesConnection").Enabled);
+                form.Dispose();
+            }
+        }
+
+        [Fact]
+        public void MassStorageGivesUpWhenTheUnitDoesNotComeBack()
+        {
+            using (var box = new Sandbox())
+            {
+                var form = Open(box, () =>
+                {
+                    using (var zip = new Ionic.Zip.ZipFile())
+                    {
+                        zip.AddEntry("DBM19700.DEV", new byte[300]);
+                        zip.Save(Path.Combine(StaticGlobals.DBDiffDir, "DBM197.pck"));
+                    }
+                });
+                var progress = StaticGlobals.progressForm;
+                StaticGlobals.progressForm = new UnplugAfterTheFiles { Taken = box.UnitFile("DATABASE/DBM19700.DEV") };
+                Sandbox.Field<Timer>(form, "ProgressTimer").Interval = 10; // the 180 ticks pass in seconds
+                try
+                {
+                    Select(form, "DataGridFiles", "DBM197");
+                    Click(form, "ButtonAdd"); // about 31 s, as above
+                }
+                finally { StaticGlobals.progressForm = progress; }
+                Assert.Contains(StaticGlobals.LOC.GetString("IDS_RESTART_HID_KO_RESTART_APP"), box.Boxes);
+                Assert.Contains("tout copy file", box.ServiceLog);
+                Assert.True(Sandbox.Field<Button>(form, "ButtonAdd").Enabled);
                 Assert.True(Sandbox.Field<Timer>(form.MdiParent, "CheckDevicesConnection").Enabled);
                 form.Dispose();
             }

@@ -86,9 +86,10 @@ namespace LordeFen.Tests
 
         /// <summary>
         /// Answers the next file dialog as a user does: types the name and presses its Save or
-        /// Open button (null: Cancel). Mono's dialog is reached through its own controls.
+        /// Open button (null: Cancel), then does what <paramref name="then"/> says before the dialog
+        /// returns. Mono's dialog is reached through its own controls.
         /// </summary>
-        public static void AnswerFileDialog(string path)
+        public static void AnswerFileDialog(string path, Action then = null)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -101,6 +102,7 @@ namespace LordeFen.Tests
                 if (path == null) { ((Button)Control("cancelButton").GetValue(dialog)).PerformClick(); return; }
                 ((ComboBox)Control("fileNameComboBox").GetValue(dialog)).Text = path;
                 ((Button)Control("openSaveButton").GetValue(dialog)).PerformClick();
+                then?.Invoke();
             };
             timer.Start();
         }

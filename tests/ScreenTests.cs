@@ -179,6 +179,14 @@ namespace LordeFen.Tests
                 ExtraFile(Vinpin(0xEE), 2);
                 Assert.Equal(new[] { T("IDS_WRITE_OK") }, box.Boxes);
                 Assert.Equal(1, tree.GetEnableLevel());
+
+                // A file that is gone when it is read: the error is shown and the menu stays usable.
+                string gone = Path.Combine(box.Root, "gone.bin");
+                File.WriteAllBytes(gone, Vinpin(0xEE));
+                Sandbox.AnswerFileDialog(gone, () => File.Delete(gone));
+                Start(new ExtraFileForm(), "buttonBrowse_Click");
+                Assert.Equal(2, box.Boxes.Count);
+                Assert.Equal(1, tree.GetEnableLevel());
             }
         }
 
@@ -189,7 +197,8 @@ namespace LordeFen.Tests
             {
                 ExtraFile(Vinpin(0xEF));
                 ExtraFile(Enumerable.Repeat((byte)0xB4, 128).ToArray()); // 0xFF once un-XORed: no deflate block
-                Assert.Equal(Enumerable.Repeat(T("IDS_LOADVINPIN_ERROR"), 2), box.Boxes);
+                ExtraFile(Sandbox.GenericCompress(new byte[73]).Select(b => (byte)(b ^ 0x4B)).ToArray());
+                Assert.Equal(Enumerable.Repeat(T("IDS_LOADVINPIN_ERROR"), 3), box.Boxes);
                 Assert.False(File.Exists(box.UnitFile("TMP/VINPIN.dat")));
             }
         }
@@ -228,6 +237,15 @@ namespace LordeFen.Tests
                 Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(box.Unit, "unique.bin")));
                 Assert.Equal("160", box.UnitValue("Status"));
                 Assert.Equal(new[] { T("IDS_CONFIRM_UPLOAD"), T("IDS_CONFIRM_UPLOAD"), T("IDS_WRITE_OK") }, box.Boxes);
+
+                // The file is gone once confirmed: the error is shown, nothing is sent and Browse works again.
+                box.Answer = text => { File.Delete(file); return DialogResult.Yes; };
+                Sandbox.AnswerFileDialog(file);
+                var upload = new UploadForm();
+                Start(upload, "buttonBrowse_Click");
+                Assert.Equal(5, box.Boxes.Count);
+                Assert.Equal("160", box.UnitValue("Status"));
+                Assert.True(Sandbox.Field<Button>(upload, "buttonBrowse").Enabled);
             }
         }
 
@@ -241,6 +259,27 @@ namespace LordeFen.Tests
                 Sandbox.AnswerFileDialog(saved);
                 Start(new DownloadLogForm());
                 Assert.Contains("Connected to", File.ReadAllText(saved));
+            }
+        }
+
+        [Fact]
+        public void DownloadsToAFolderThatIsGoneShowTheErrorAndGiveTheScreenBack()
+        {
+            using (var box = new Sandbox())
+            {
+                StaticGlobals.PWGIII.WriteToLog(0);
+                var tree = Sandbox.Field<CommonComponents.TreeMenu>(box.Identified(), "treeMenu");
+                tree.EnableNodes(1);
+                string folder = Path.Combine(box.Root, "saves");
+                foreach (Form form in new Form[] { new DownloadForm(), new DownloadLogForm() })
+                {
+                    Directory.CreateDirectory(folder);
+                    Sandbox.AnswerFileDialog(Path.Combine(folder, "unit.bin"), () => Directory.Delete(folder));
+                    Start(form);
+                    Assert.True(StartEnabled(form));
+                    Assert.Equal(1, tree.GetEnableLevel());
+                }
+                Assert.Equal(2, box.Boxes.Count);
             }
         }
 

@@ -86,6 +86,8 @@ namespace LordeFen.Tests
                 string bike = Archive(box, "Bike.SLT", e => e["Sample.TPL"] = Replace(e["Sample.TPL"], ">CAR<", ">BIKE<"));
                 string twoTpl = Archive(box, "Two.SLT", e => e["Other.TPL"] = e["Sample.TPL"]);
                 string noTpl = Archive(box, "None.SLT", e => e.Remove("Sample.TPL"));
+                string notZip = Path.Combine(box.Root, "template", "Text.SLT");
+                File.WriteAllText(notZip, "not an archive");
                 var form = Screen(box, bike);
                 string before = UnitState(box);
 
@@ -98,12 +100,13 @@ namespace LordeFen.Tests
                 Sandbox.Call(form, "buttonStart_Click", null, EventArgs.Empty);
                 Assert.Equal("The template is for a different vehicle group than the unit.", box.Boxes.Last());
 
-                foreach (string wrong in new[] { noTpl, twoTpl })
+                foreach (string wrong in new[] { noTpl, twoTpl, notZip })
                 {
                     box.Boxes.Clear();
                     Choose(form, wrong);
                     Sandbox.Call(form, "buttonStart_Click", null, EventArgs.Empty);
                     Assert.Equal("The update failed or the file is not valid.", box.Boxes.Last());
+                    Assert.True(Sandbox.Field<Button>(form, "buttonStart").Enabled && !StaticGlobals.progressForm.Visible);
                 }
                 Assert.Equal(before, UnitState(box));
                 Assert.DoesNotContain("UploadTemplateName", box.ServiceLog);
