@@ -469,6 +469,18 @@ namespace LordeFen
             if (!ofd.ShowDialog().Equals(DialogResult.OK))
                 return;
 
+            string ProtNum;
+            try
+            {
+                ZipFile zFiles = new ZipFile(ofd.FileName);
+                // The pack's name comes from the first six characters of its first entry, not from
+                // the file the user picked. An empty zip makes ElementAt throw, and like any file
+                // that is not a pack it is reported before anything is disabled.
+                ProtNum = zFiles.Entries.ElementAt<ZipEntry>(0).FileName.Substring(0, 6);
+                zFiles.Dispose();
+            }
+            catch (Exception ex) { StaticGlobals.WriteSoftwareLog(ex); StaticGlobals.LOC.ErrorMessage("IDS_UPGRADE_WRONG"); return; }
+
             StaticGlobals.DisableTreeMenu();
             ButtonSync.Enabled = false;
             ButtonAdd.Enabled = false;
@@ -482,11 +494,6 @@ namespace LordeFen
             string sourceFileName = ofd.FileName;
             string destFileName = Path.Combine(StaticGlobals.DBDiffDir, Path.GetFileName(sourceFileName));
 
-            ZipFile zFiles = new ZipFile(ofd.FileName);
-            // The pack's name comes from the first six characters of its first entry, not from the
-            // file the user picked. An empty zip makes ElementAt throw.
-            string ProtNum = zFiles.Entries.ElementAt<ZipEntry>(0).FileName.Substring(0, 6);
-            zFiles.Dispose();
             // The pack is stored under that six-character name, so that the device list and the
             // disk list can match by prefix.
             if (!Path.GetFileNameWithoutExtension(destFileName).Equals(ProtNum))

@@ -55,6 +55,15 @@ namespace LordeFen.Tests
                 Sandbox.AnswerFileDialog(picked);
                 Click(form, "ButtonImport");
                 Assert.Equal(new[] { StaticGlobals.LOC.GetString("IDS_OVERWRITE_FILE", "new pack.pck") }, box.Boxes);
+
+                // A file that is not a pack is reported and nothing is stored.
+                string bad = Path.Combine(box.Root, "bad.pck");
+                File.WriteAllText(bad, "not a pack");
+                Sandbox.AnswerFileDialog(bad);
+                Click(form, "ButtonImport");
+                Assert.Equal("The update failed or the file is not valid.", box.Boxes.Last());
+                Assert.Equal(3, Directory.GetFiles(StaticGlobals.DBDiffDir, "*.pck").Length);
+                Assert.True(Sandbox.Field<Button>(form, "ButtonImport").Enabled && !StaticGlobals.progressForm.Visible);
             }
         }
 
