@@ -193,20 +193,26 @@ namespace LordeFen.Tests
             }
         }
 
+        /// <summary>The screen opened with DBM197.pck on disk: one part, of a protocol sent through the unit's drive.</summary>
+        static DBDiffSync OpenWithMassStoragePack(Sandbox box, byte[] part)
+        {
+            return Open(box, () =>
+            {
+                using (var zip = new Ionic.Zip.ZipFile())
+                {
+                    zip.AddEntry("DBM19700.DEV", part);
+                    zip.Save(Path.Combine(StaticGlobals.DBDiffDir, "DBM197.pck"));
+                }
+            });
+        }
+
         [Fact]
         public void MassStoragePackGoesThroughTheUnitsDrive()
         {
             using (var box = new Sandbox())
             {
                 byte[] part = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
-                var form = Open(box, () =>
-                {
-                    using (var zip = new Ionic.Zip.ZipFile())
-                    {
-                        zip.AddEntry("DBM19700.DEV", part);
-                        zip.Save(Path.Combine(StaticGlobals.DBDiffDir, "DBM197.pck"));
-                    }
-                });
+                var form = OpenWithMassStoragePack(box, part);
                 Select(form, "DataGridFiles", "DBM197");
                 Click(form, "ButtonAdd"); // about 31 s: the program waits on the unit by design
                 Assert.Equal(part, File.ReadAllBytes(box.UnitFile("DATABASE/DBM19700.DEV")));
@@ -224,14 +230,7 @@ namespace LordeFen.Tests
         {
             using (var box = new Sandbox())
             {
-                var form = Open(box, () =>
-                {
-                    using (var zip = new Ionic.Zip.ZipFile())
-                    {
-                        zip.AddEntry("DBM19700.DEV", new byte[300]);
-                        zip.Save(Path.Combine(StaticGlobals.DBDiffDir, "DBM197.pck"));
-                    }
-                });
+                var form = OpenWithMassStoragePack(box, new byte[300]);
                 var progress = StaticGlobals.progressForm;
                 StaticGlobals.progressForm = new UnplugAfterTheFiles { Taken = box.UnitFile("DATABASE/DBM19700.DEV") };
                 Sandbox.Field<Timer>(form, "ProgressTimer").Interval = 10; // the 180 ticks pass in seconds
