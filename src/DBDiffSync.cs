@@ -15,7 +15,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using ZCompression.Zip;
+using Ionic.Zip;
 
 namespace LordeFen
 {

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 using Interface;
 using CommonResources;
-using ZCompression.Zip;
+using Ionic.Zip;
 using CommonResources.TemplateStructures;
 
 using PWGGlobals;

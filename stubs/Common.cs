@@ -29,7 +29,7 @@ namespace CommonResources
         }
 
         /// <summary>Replaces the stream's content with the entry; returns its index, negative when absent or unreadable.</summary>
-        public int ExtractZipEntry(ZCompression.Zip.ZipFile zip, string entryName, Stream stream)
+        public int ExtractZipEntry(Ionic.Zip.ZipFile zip, string entryName, Stream stream)
         {
             try
             {

@@ -223,7 +223,7 @@ namespace PWGGlobals
         {
             foreach (var parts in Directory.GetFiles(DBDiffDir, "*.dev").GroupBy(f => Path.GetFileName(f).Substring(0, 6).ToUpperInvariant()))
             {
-                using (var zip = File.Exists(Path.Combine(DBDiffDir, parts.Key + ".pck")) ? Ionic.Zip.ZipFile.Read(Path.Combine(DBDiffDir, parts.Key + ".pck")) : new Ionic.Zip.ZipFile(Path.Combine(DBDiffDir, parts.Key + ".pck")))
+                using (var zip = new Ionic.Zip.ZipFile(Path.Combine(DBDiffDir, parts.Key + ".pck")))
                 {
                     foreach (string f in parts) zip.UpdateEntry(Path.GetFileName(f).ToUpperInvariant(), File.ReadAllBytes(f));
                     zip.Save();
