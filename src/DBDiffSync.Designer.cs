@@ -26,7 +26,7 @@ namespace LordeFen
             this.SupportedVehicles = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.DataGridDevice = new System.Windows.Forms.DataGridView();
             this.DeviceFileName = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.DeviceFiIeUpdated = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.DeviceFileUpdated = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.textImport = new System.Windows.Forms.Label();
             this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -110,7 +110,7 @@ namespace LordeFen
             this.DataGridDevice.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.DataGridDevice.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.DeviceFileName,
-            this.DeviceFiIeUpdated});
+            this.DeviceFileUpdated});
             resources.ApplyResources(this.DataGridDevice, "DataGridDevice");
             this.DataGridDevice.MultiSelect = false;
             this.DataGridDevice.Name = "DataGridDevice";
@@ -125,11 +125,11 @@ namespace LordeFen
             this.DeviceFileName.Name = "DeviceFileName";
             this.DeviceFileName.ReadOnly = true;
             // 
-            // DeviceFiIeUpdated
+            // DeviceFileUpdated
             // 
-            resources.ApplyResources(this.DeviceFiIeUpdated, "DeviceFiIeUpdated");
-            this.DeviceFiIeUpdated.Name = "DeviceFiIeUpdated";
-            this.DeviceFiIeUpdated.ReadOnly = true;
+            resources.ApplyResources(this.DeviceFileUpdated, "DeviceFileUpdated");
+            this.DeviceFileUpdated.Name = "DeviceFileUpdated";
+            this.DeviceFileUpdated.ReadOnly = true;
             // 
             // textImport
             // 
@@ -324,7 +324,7 @@ namespace LordeFen
         private System.Windows.Forms.Panel PanelPc;
         private System.Windows.Forms.Label FilesOnDiskLabel;
         private System.Windows.Forms.DataGridViewTextBoxColumn DeviceFileName;
-        private System.Windows.Forms.DataGridViewTextBoxColumn DeviceFiIeUpdated;
+        private System.Windows.Forms.DataGridViewTextBoxColumn DeviceFileUpdated;
         private CommonResources.InfoProgressBar DevicesMemory;
         private System.Windows.Forms.Panel ButtonPanel;
         private System.Windows.Forms.Button ButtonSync;

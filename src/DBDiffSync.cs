@@ -228,9 +228,9 @@ namespace LordeFen
 
         private void UpdateDeviceMemory()
         {
-            DevicesMemory.Value = (int)DevicesFilesTotalSize;
+            DevicesMemory.Value = DevicesFilesTotalSize;
             // This is the share of the 256 MiB maximum. For example, 67,108,864 bytes gives 25%.
-            var Progress = (float)DevicesMemory.Value / (float)DevicesMemory.Maximum * 100;
+            var Progress = (float)DevicesMemory.Value / DevicesMemory.Maximum * 100;
             // The caption shows the size in MiB rounded to two places, so 5,242,880 bytes shows as
             // 5Mb.
             DevicesMemory.Caption = string.Format("{0}% [{1}Mb]", Math.Round(Progress, 0), Math.Round((float)(DevicesFilesTotalSize / 1024.0 / 1024.0), 2));
@@ -247,7 +247,7 @@ namespace LordeFen
                 SelectedFilesTotalSize += PackOnDisk.First(x => x.FileName.Equals(FileName, StringComparison.OrdinalIgnoreCase)).Size;
             }
 
-            SelectedFileMemory.Value = (int)SelectedFilesTotalSize;
+            SelectedFileMemory.Value = SelectedFilesTotalSize;
             SelectedFileMemory.Caption = string.Format("[{0}Mb]", Math.Round((float)(SelectedFilesTotalSize / 1024.0 / 1024.0), 2));
         }
 

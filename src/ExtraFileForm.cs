@@ -62,14 +62,14 @@ namespace LordeFen
         private void buttonAvvia_Click(object sender, EventArgs e)
         {
             int iErr = 0;
-            byte[] Marker = new byte[4];
+            byte[] Marker = new byte[(int)VINPIN_OFFSET.MARKER_LENGHT];
             // The checks run on a copy, and Data itself is uploaded unchanged.
             byte[] TmpData = new byte[Data.Length];
 
             Array.Copy(Data, TmpData, Data.Length);
             Cript_Xor(TmpData);
             iErr = U.GenericDecompress(ref TmpData);
-            if (iErr != 0 || TmpData.Length < 74)
+            if (iErr != 0 || TmpData.Length < (int)VINPIN_OFFSET.MARKER + (int)VINPIN_OFFSET.MARKER_LENGHT)
             {
                 StaticGlobals.ResetTreeMenu();
                 StaticGlobals.LOC.WarningMessage("IDS_LOADVINPIN_ERROR");
@@ -78,7 +78,7 @@ namespace LordeFen
 
             // The decompressed data must hold at least 74 bytes, and bytes 70 to 73 must equal
             // FILE_Marker.
-            Array.Copy(TmpData, 70, Marker, 0, 4);
+            Array.Copy(TmpData, (int)VINPIN_OFFSET.MARKER, Marker, 0, (int)VINPIN_OFFSET.MARKER_LENGHT);
             if (!Marker.SequenceEqual(FILE_Marker))
             {
                 StaticGlobals.ResetTreeMenu();

@@ -130,7 +130,7 @@ namespace LordeFen {
         private void MainForm_Shown(object sender, EventArgs e) {
             treeMenu.Dock = DockStyle.Left;
             treeMenu.Font = new System.Drawing.Font("Segoe UI", 9.75f);
-            textBoxDeviceInfo.Anchor = (AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right);
+            textBoxDeviceInfo.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             textBoxDeviceInfo.Font = new System.Drawing.Font("Segoe UI", 9);
             try {
                 isConnected = StaticGlobals.PWGService.IsConnected();
@@ -375,8 +375,7 @@ namespace LordeFen {
         }
 
         private void DownloadUpdates_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e) {
-            System.ComponentModel.BackgroundWorker worker = sender as System.ComponentModel.BackgroundWorker;
-            e.Result = mySearchUpdates(worker);
+            e.Result = mySearchUpdates(sender as BackgroundWorker);
         }
 
         public int mySearchUpdates(BackgroundWorker backgroundWorker) {
@@ -674,7 +673,7 @@ namespace LordeFen {
         /// </summary>
         private void CheckDbg_Tick(object sender, EventArgs e) {
             Boolean isDebuggerPresent = false;
-            Boolean isSuccess = CheckRemoteDebuggerPresent(Process.GetCurrentProcess().Handle, ref isDebuggerPresent);
+            CheckRemoteDebuggerPresent(Process.GetCurrentProcess().Handle, ref isDebuggerPresent);
             if (isDebuggerPresent) {
                 if (String.IsNullOrEmpty(StaticGlobals.masterDevice.Info.SN))
                     StaticGlobals.PWGIII.Get_Identification(0, ref StaticGlobals.masterDevice.Info);

@@ -65,7 +65,6 @@ namespace LordeFen
 		private void buttonStart_Click(object sender, EventArgs e)
 		{
 			int xError = 0;
-			MainForm pMainForm = (MainForm)ParentForm;
 			ZipFile ZIP = null;
 			try
 			{
