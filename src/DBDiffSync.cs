@@ -472,12 +472,11 @@ namespace LordeFen
             string ProtNum;
             try
             {
-                ZipFile zFiles = new ZipFile(ofd.FileName);
                 // The pack's name comes from the first six characters of its first entry, not from
                 // the file the user picked. An empty zip makes ElementAt throw, and like any file
                 // that is not a pack it is reported before anything is disabled.
-                ProtNum = zFiles.Entries.ElementAt<ZipEntry>(0).FileName.Substring(0, 6);
-                zFiles.Dispose();
+                using (ZipFile zFiles = new ZipFile(ofd.FileName))
+                    ProtNum = zFiles.Entries.ElementAt<ZipEntry>(0).FileName.Substring(0, 6);
             }
             catch (Exception ex) { StaticGlobals.WriteSoftwareLog(ex); StaticGlobals.LOC.ErrorMessage("IDS_UPGRADE_WRONG"); return; }
 
